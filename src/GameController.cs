@@ -133,8 +133,6 @@ public class GameController : MonoBehaviour
 
         AdBonus.gameObject.SetActive(false);
 
-        // These handlers subscribe to static events and are never removed here, so they outlive
-        // this object if the scene is reloaded.
         Slot.OnIncrementBetPerLine += BetChanged;
         Slot.OnDecrementBetPerLine += BetChanged;
         Slot.OnLineWinDisplayed += OnLineWinDisplayed;
@@ -144,6 +142,20 @@ public class GameController : MonoBehaviour
         Slot.OnLineWinComputed += OnLineWinComputed;
         Slot.OnSpinDoneNoWins += OnSpinDoneNoWins;
         Slot.OnAnticipationScatterBegin += OnAnticipationScatterBegin;
+    }
+
+    // The Slot events are static, so the handlers are removed when this screen goes.
+    void OnDestroy()
+    {
+        Slot.OnIncrementBetPerLine -= BetChanged;
+        Slot.OnDecrementBetPerLine -= BetChanged;
+        Slot.OnLineWinDisplayed -= OnLineWinDisplayed;
+        Slot.OnReelLand -= OnReelLand;
+        Slot.OnSpinBegin -= OnSpinBegin;
+        Slot.OnSpinDone -= OnSpinDone;
+        Slot.OnLineWinComputed -= OnLineWinComputed;
+        Slot.OnSpinDoneNoWins -= OnSpinDoneNoWins;
+        Slot.OnAnticipationScatterBegin -= OnAnticipationScatterBegin;
     }
 
     public void OnAnticipationScatterBegin(SlotScatterHitData Data)

@@ -87,8 +87,18 @@ public static class GlobalVars
         return true;
     }
 
+    /// <summary>
+    /// Schedules the reminders, replacing those scheduled before: the daily bonus when it is due,
+    /// and a miss-you message three days after that.
+    /// </summary>
     public static void SetNotifications()
     {
+        if (GetNotificationsAllowed())
+        {
+            LocalNotifications.CancelAll();
+            LocalNotifications.Schedule(Notification_DailyBonus, NextDailyBonusTimeStamp);
+            LocalNotifications.Schedule(Notification_MissYou, NextDailyBonusTimeStamp + new System.TimeSpan(3, 0, 0, 0));
+        }
     }
 
 }
