@@ -23,7 +23,7 @@ public class MiniGame : MonoBehaviour
         gameObject.SetActive(true);
         Done = done;
         Stake = stake;
-        PrizeText.text = string.Format("Pick a ball to win up to {0:N0}!", stake * Multipliers[Multipliers.Length - 1]);
+        PrizeText.text = "Pick a ball for your prize!";
         ButtonPick.interactable = true;
     }
 
