@@ -602,6 +602,8 @@ public class GameController : MonoBehaviour
 
         } else
         {
+            BackgroundSound.Play();
+            BackgroundSound.volume = GlobalVars.SoundVolume;
             NeedsAd = false; //Otherwise we just play like normal
             NextSpin();
         }
@@ -612,8 +614,8 @@ public class GameController : MonoBehaviour
         // Answer 1 is the "Collect" button.
         if (Answer == 1)
         {
-            // Background music stops while the ad plays and is restarted in DONE_AdBonus or on
-            // skip.
+            // Background music stops while the ad plays and is restarted in DONE_AdBonus, in
+            // OnAdComplete when the ad fails, or on skip.
             BackgroundSound.Stop(); //Initialize the ad
             Ads.ViewAd(OnAdComplete);
 

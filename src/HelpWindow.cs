@@ -43,7 +43,8 @@ public class HelpWindow : MonoBehaviour {
 
 	public void CLICK_Close()
 	{
-		Audio.PlayOneShot(SOUND_Click);
+		// Deactivating this object stops its own AudioSource, so the click plays at the listener.
+		AudioSource.PlayClipAtPoint(SOUND_Click, Camera.main.transform.position);
 		gameObject.SetActive(false);
 	}
 }

@@ -100,6 +100,7 @@ public static class SlotScreen
         game.AdBonus = adBonus.AddComponent<AdBonusGame>();
         game.AdBonus.AwardText = Text("Ad bonus", adBonus);
         game.Holder = Make("Holder", null);
+        Make("Main Camera", null).AddComponent<Camera>().gameObject.tag = "MainCamera";
         Make("Ads", null).AddComponent<AdViewer>().gameObject.tag = "Ads";
 
         game.MBPrefab = Make("Message box", prefabs);

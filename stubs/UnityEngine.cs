@@ -130,6 +130,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
         public Vector3 eulerAngles;
+        public Vector3 position => localPosition; // read only for the main camera, at the root
 
         public Transform parent
         {
@@ -210,6 +211,12 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1.0f) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
     }
 
     public class Animator : Behaviour
