@@ -550,12 +550,12 @@ public class GameController : MonoBehaviour
         // saves.
         int OldTickets = LastTickets;
         LastTickets = SlotGame.refs.credits.totalCreditsReadout();
-        TicketsText.text = string.Format("{0:N0}", LastTickets);
+        TicketsText.text = string.Format(DisplayTickets, LastTickets);
 
         TweenFactory.Tween("DecTickets", OldTickets, LastTickets, 0.5f, TweenScaleFunctions.Linear, (t2) => {
 
             OldTickets = (int)t2.CurrentValue;
-            TicketsText.text = string.Format("{0:N0}", OldTickets);
+            TicketsText.text = string.Format(DisplayTickets, OldTickets);
         }, (t2) => {
 
             GlobalVars.Save();
@@ -709,7 +709,7 @@ public class GameController : MonoBehaviour
 
 
             TweenFactory.Tween("BFlashWinWait", 0.0f, TotalWin, 1.0f, TweenScaleFunctions.Linear, (t1) => {
-                BigWinAmountText.text = string.Format("{0:N0}", (int)t1.CurrentValue);
+                BigWinAmountText.text = string.Format(DisplayBigWinText, (int)t1.CurrentValue);
 
             }, (t1) => {
                 TweenFactory.Tween("BFlashWinWait2", 0.0f, TotalWin, 2.0f, TweenScaleFunctions.Linear, (t4) => {
